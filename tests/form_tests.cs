@@ -247,7 +247,7 @@ public class form_tests : IDisposable
         Assert.Equal(40, field<TabControl>("tabControl2").SelectedIndex);
         click("FF03_button");
         click("button3");
-        Assert.Equal(0, log.Count);
+        Assert.Empty(log);
     }
 
     [Fact]
@@ -257,6 +257,6 @@ public class form_tests : IDisposable
         Exception error = Assert.Throws<TargetInvocationException>(() => click("FF01_button"));
         Assert.IsType<FormatException>(error.InnerException);
         Assert.True(bus_quiet());
-        Assert.Equal(0, log.Count);
+        Assert.Empty(log);
     }
 }
