@@ -178,7 +178,7 @@ namespace kw_protocol
     {
         public uint pgn;
         public byte pkg_numbers;
-        public int size;
+        readonly int size;
         public sys_chunk chunk = new sys_chunk();
 
         public sys_assembl_data(can_frame tp_cm_frame)

@@ -9,7 +9,6 @@ namespace TEST_KW_DISPLAY
         static void Main()
         {
             Application.EnableVisualStyles();
-            Application.SetCompatibleTextRenderingDefault(false);
             Application.Run(new Form1());
         }
     }
