@@ -71,8 +71,9 @@ namespace kw_protocol
 
         object decode(Type type, byte[] bytes, ref int at)
         {
-            int width = type == typeof(uint) || wide && (type == typeof(float) || type == typeof(int)) ? 4
-                : type == typeof(byte[]) ? 4 : type == typeof(float) || type == typeof(int) || type == typeof(ushort) ? 2 : 1;
+            bool number = type == typeof(float) || type == typeof(int);
+            int width = type == typeof(uint) || type == typeof(byte[]) || wide && number ? 4
+                : number || type == typeof(ushort) ? 2 : 1;
             uint raw = le.read(bytes, at, width);
             at += width;
             if (type == typeof(float)) return wide ? BitConverter.ToSingle(bytes, at - 4) : (short)raw / 10f;
