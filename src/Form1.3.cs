@@ -552,10 +552,8 @@ namespace TEST_KW_DISPLAY
         // the psw frame.
         prop_write_id_card id_card = new prop_write_id_card((ENUM_ID_CARD_PART)(0x04 + i));
 
-        // Takes characters i*7 to i*7+6, so the text must hold at least 35 characters; for i = 4
-        // that is characters 28..34. Shorter text throws ArgumentOutOfRangeException after the psw
-        // frame and any earlier parts have already gone out.
-        string s_id = this.IDcard_textBox.Text.Substring(i * 7, 7);
+        // Takes characters i*7 to i*7+6 of the text padded with spaces to 35 characters.
+        string s_id = this.IDcard_textBox.Text.PadRight(35).Substring(i * 7, 7);
         
         id_card.payload = System.Text.Encoding.ASCII.GetBytes(s_id);
 

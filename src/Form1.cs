@@ -525,9 +525,7 @@ namespace TEST_KW_DISPLAY
             p_i_in.power_rms_in = Convert.ToUInt16(P_IN_textBox.Text, cinfo);
 
             fid.priority = 6;
-            // Source address 220 is what goes into this frame's identifier, while the other
-            // senders in this file use 200.
-            fid.SA = 220;
+            fid.SA = 200;
             fid.PGN = 0xFF02;
 
             frame.id = fid.ID;

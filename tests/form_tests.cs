@@ -140,6 +140,7 @@ public class form_tests : IDisposable
             0xFF32, 0xFF38, 0xFF33, 0xFF34, 0xFF35, 0xFF36, 0xFF00, 0xFEE6 }, frames.Select(pgn));
         Assert.Equal(new byte[] { 0x01, 0x09, 0x01, 0x01, 0x78, 0x00, 0xFF, 0xFF }, frames[0].data);
         Assert.Equal(2, frames[18].data[0]);
+        Assert.All(frames.Take(18), f => Assert.Equal(200, new can_frame_id(f.id).SA));
         Assert.Equal(buttons.Length, log.Count);
     }
 
@@ -238,6 +239,10 @@ public class form_tests : IDisposable
         Assert.Equal(new prop_psw().data, written[0].data);
         Assert.Equal(new byte[] { 4, 5, 6, 7, 8 }, written.Skip(1).Select(f => f.data[0]));
         Assert.Equal(card, string.Concat(written.Skip(1).Select(f => Encoding.ASCII.GetString(f.data, 1, 7))));
+
+        field<TextBox>("IDcard_textBox").Text = "UPS-1";
+        click("Write_IDcard_button");
+        Assert.Equal("UPS-1".PadRight(35), string.Concat(receive(6).Skip(1).Select(f => Encoding.ASCII.GetString(f.data, 1, 7))));
     }
 
     [Fact]
