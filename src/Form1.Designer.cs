@@ -26,7 +26,7 @@ namespace TEST_KW_DISPLAY
             label7 = new Label { AutoSize = true, Location = new Point(8, 183), Text = "Частота фазы A, Гц" };
             F_IN_textBox = new TextBox { Location = new Point(200, 180), Text = "50.0" };
             FF01_button = new Button { Location = new Point(340, 12), Text = "FF01" };
-            FF01_button.Click += button4_Click;
+            FF01_button.Click += FF01_button_Click;
             FF02_button = new Button { Location = new Point(340, 40), Text = "FF02" };
             FF02_button.Click += FF02_button_Click;
             FF03_button = new Button { Location = new Point(340, 68), Text = "FF03" };
@@ -51,13 +51,13 @@ namespace TEST_KW_DISPLAY
             PHASE_I_OUT_textBox = new TextBox { Location = new Point(200, 208), Text = "15" };
             FF11_button = new Button { Location = new Point(340, 12), Text = "FF11" };
             FF11_button.Click += FF11_button_Click;
-            button4 = new Button { Location = new Point(340, 40), Text = "FF12" };
-            button4.Click += button4_Click_1;
+            FF12_button = new Button { Location = new Point(340, 40), Text = "FF12" };
+            FF12_button.Click += FF12_button_Click;
             FF1E_button = new Button { Location = new Point(340, 68), Text = "FF1E" };
-            FF1E_button.Click += button6_Click;
+            FF1E_button.Click += FF1E_button_Click;
             FF1F_button = new Button { Location = new Point(340, 96), Text = "FF1F" };
             FF1F_button.Click += FF1F_button_Click;
-            tabPage2.Controls.AddRange(new Control[] { label8, U_OUT_textBox, label9, P_OUT_textBox, label13, P_OUT_PERCENT_textBox, label10, I_OUT_textBox, label11, F_OUT_textBox, label12, SOURCE_OUT_textBox, label14, PHASE_OUT_textBox, label30, PHASE_I_OUT_textBox, FF11_button, button4, FF1E_button, FF1F_button });
+            tabPage2.Controls.AddRange(new Control[] { label8, U_OUT_textBox, label9, P_OUT_textBox, label13, P_OUT_PERCENT_textBox, label10, I_OUT_textBox, label11, F_OUT_textBox, label12, SOURCE_OUT_textBox, label14, PHASE_OUT_textBox, label30, PHASE_I_OUT_textBox, FF11_button, FF12_button, FF1E_button, FF1F_button });
             tabPage3 = new TabPage { Text = "Байпас" };
             label21 = new Label { AutoSize = true, Location = new Point(8, 15), Text = "Напряжение фазы A, В" };
             U_BYPASS_textBox = new TextBox { Location = new Point(200, 12), Text = "229.0" };
@@ -441,7 +441,7 @@ namespace TEST_KW_DISPLAY
             timer1 = new Timer(components) { Interval = 100 };
             timer1.Tick += timer1_Tick;
             Sec_0_5_timer = new Timer(components) { Interval = 500 };
-            Sec_0_5_timer.Tick += timer2_Tick;
+            Sec_0_5_timer.Tick += Sec_0_5_timer_Tick;
             Sec_1_timer = new Timer(components) { Interval = 1000 };
             Sec_1_timer.Tick += Sec_1_timer_Tick;
             Sec_5_timer = new Timer(components) { Interval = 5000 };

@@ -165,9 +165,9 @@ namespace TEST_KW_DISPLAY
               NetMask_textBox.Text = build_ip_string(mask.ip);
               break;
             case 0xB:
-              prop_kip6_write_ip_setting getaway = new prop_kip6_write_ip_setting(data);
-              s += getaway.DataToString();
-              Gate_textBox.Text = build_ip_string(getaway.ip);
+              prop_kip6_write_ip_setting gateway = new prop_kip6_write_ip_setting(data);
+              s += gateway.DataToString();
+              Gate_textBox.Text = build_ip_string(gateway.ip);
               break;
             case 0xC:
               prop_kip6_write_ip_type itype = new prop_kip6_write_ip_type(data);
@@ -253,7 +253,7 @@ namespace TEST_KW_DISPLAY
       //..............
     }
 
-    private void timer2_Tick(object sender, EventArgs e)
+    private void Sec_0_5_timer_Tick(object sender, EventArgs e)
     {
       send_FF00();
       send_FF01(); //приват информация от сторожа
@@ -324,7 +324,7 @@ namespace TEST_KW_DISPLAY
 
     }
 
-    private void button4_Click(object sender, EventArgs e)
+    private void FF01_button_Click(object sender, EventArgs e)
     {
       send_FF01();
     }
@@ -341,12 +341,12 @@ namespace TEST_KW_DISPLAY
       send_FF11();
     }
 
-    private void button4_Click_1(object sender, EventArgs e)
+    private void FF12_button_Click(object sender, EventArgs e)
     {
       send_FF12();
     }
 
-    private void button6_Click(object sender, EventArgs e)
+    private void FF1E_button_Click(object sender, EventArgs e)
     {
       send_FF1E();
     }
@@ -468,7 +468,7 @@ namespace TEST_KW_DISPLAY
   //====================================
     private void AutoModeChanged(object sender, EventArgs e)
     {
-      // The three timers always start and stop together. timer2 is not affected by this checkbox.
+      // The three timers always start and stop together. timer1 is not affected by this checkbox.
       if (AutoMode_checkBox.Checked)
       { Sec_0_5_timer.Enabled = true;
         Sec_1_timer.Enabled = true;

@@ -283,7 +283,7 @@ namespace TEST_KW_DISPLAY
         private System.Windows.Forms.Button FF02_button;
         private System.Windows.Forms.Button FF03_button;
         private System.Windows.Forms.Button FF11_button;
-        private System.Windows.Forms.Button button4;
+        private System.Windows.Forms.Button FF12_button;
         private System.Windows.Forms.Button FF1E_button;
         private System.Windows.Forms.Button FF1F_button;
         private System.Windows.Forms.Button FF21_button;

@@ -130,7 +130,7 @@ public class form_tests : IDisposable
     public void each_send_button_puts_its_frame_on_the_bus_and_logs_it()
     {
         field<ComboBox>("Alarm_comboBox").SelectedIndex = 2;
-        string[] buttons = { "FF01_button", "FF02_button", "FF03_button", "FF11_button", "button4", "FF1E_button", "FF1F_button",
+        string[] buttons = { "FF01_button", "FF02_button", "FF03_button", "FF11_button", "FF12_button", "FF1E_button", "FF1F_button",
             "FF21_button", "FF22_button", "FF2E_button", "FF2F_button", "FF31_button", "FF32_button", "FF38_button", "FF33_button",
             "FF34_button", "FF35_button", "FF36_button", "FF00_button", "FEE6_button" };
         foreach (string button in buttons) click(button);
