@@ -28,7 +28,7 @@ namespace TEST_KW_DISPLAY
         byte[] data = f[i].data;
         //...............
         // Acknowledgment
-        if (id.PGN == (59392))
+        if (id.PGN == 59392)
         {
           // An acknowledgment is only decoded for the log. It falls through to the common log line
           // at the bottom.
@@ -37,7 +37,7 @@ namespace TEST_KW_DISPLAY
         }
         //...............
         // Request
-        if (id.PGN==(59904)) 
+        if (id.PGN==59904) 
         { 
           sys_request rqst=new sys_request(data);
           s+=rqst.DataToString();
@@ -46,30 +46,30 @@ namespace TEST_KW_DISPLAY
           listBox1.Items.Add(s);
           listBox1.SelectedIndex = listBox1.Items.Count-1;
 
-          if (rqst.pgn == (65344)) //запрос уставок
+          if (rqst.pgn == 65344) //запрос уставок
           { develope_setpoints_read(); continue; }
           
           // A request for 65376 is logged but gets no reply.
-          if (rqst.pgn==(65376)) 
+          if (rqst.pgn==65376) 
           { continue; }
           else
-          if (rqst.pgn==(65392)) 
+          if (rqst.pgn==65392) 
           { send_FF70(); continue; }
           else
-          if (rqst.pgn==(65393)) 
+          if (rqst.pgn==65393) 
           { send_FF71(); continue; }
           else
-          if (rqst.pgn==(65394)) 
+          if (rqst.pgn==65394) 
           { send_FF72(); continue; }
           else
-          if (rqst.pgn==(65395)) 
+          if (rqst.pgn==65395) 
           { send_FF73(); continue; }
           //...............
           continue;
         }
         //...............
         // sys_tp_dt
-        if (id.PGN == (60160))
+        if (id.PGN == 60160)
         {
           sys_tp_dt dt = new sys_tp_dt(data);
           s += dt.DataToString();
@@ -90,7 +90,7 @@ namespace TEST_KW_DISPLAY
           }
         }
         //
-        if (id.PGN == (60416))
+        if (id.PGN == 60416)
         {
           sys_tp_cm cm = new sys_tp_cm(data);
           s += cm.DataToString();
@@ -99,7 +99,7 @@ namespace TEST_KW_DISPLAY
           m_assembl = new sys_assembl_data(f[i]);
         }
         //...............
-        if(id.PGN==(61184))
+        if(id.PGN==61184)
         {
           // The first data byte selects the property type. Unknown types, and 0x0F, only add their
           // decoded text to the log.
@@ -230,7 +230,6 @@ namespace TEST_KW_DISPLAY
       //..............
       if (flag_connect==0)
       {
-        can_frame[] f;
         //............
         try { can_pipe.connect(); }
         catch (Exception ex)
@@ -241,7 +240,7 @@ namespace TEST_KW_DISPLAY
         flag_connect = 1;
         //............
         // чтоб нагрузить библиотеку работой
-        f=can_pipe.recv_frames();
+        can_pipe.recv_frames();
       }
       else
       {
@@ -499,15 +498,15 @@ namespace TEST_KW_DISPLAY
 
       can_frame_id id = new can_frame_id();
       //Запрос ID карты: Все Р6006-1 запрос ID карты
-      id.PGN = (ushort)59904;//PGN_REQUEST;
+      id.PGN = 59904;//PGN_REQUEST;
       // Priority and addresses match those used by Write_IDcard_button_Click.
-      id.priority = (byte)6;
-      id.DA = (byte)0xDC;
-      id.SA = (byte)0x33;
+      id.priority = 6;
+      id.DA = 0xDC;
+      id.SA = 0x33;
       sys_request request = new sys_request();
       // The reply to 65376 comes back as a 60416 transfer plus 60160 packets, which timer1_Tick
       // assembles into IDcard_textBox.
-      request.pgn = (uint)65376;
+      request.pgn = 65376;
       can_frame frame;
       frame = new can_frame();
 
@@ -528,10 +527,10 @@ namespace TEST_KW_DISPLAY
       //...............
       // SET ID
       can_frame_id id = new can_frame_id();
-      id.PGN = (ushort)61184; // Свойства Р6006-1  0Е00
-      id.priority = (byte)6;
-      id.DA = (byte)0xDC;
-      id.SA = (byte)0x33;
+      id.PGN = 61184; // Свойства Р6006-1  0Е00
+      id.priority = 6;
+      id.DA = 0xDC;
+      id.SA = 0x33;
       prop_psw frame_data = new prop_psw(); // полиномиальная последовательность 
       can_frame frame;
       frame = new can_frame();

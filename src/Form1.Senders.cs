@@ -387,7 +387,6 @@ namespace TEST_KW_DISPLAY
         //send FF00 (Status de alarme)
         private void send_FF00()
         {
-            System.Globalization.CultureInfo ci = System.Globalization.CultureInfo.InvariantCulture;
             kw_protocol.prop_fault_status obj = new kw_protocol.prop_fault_status();
             if (Alarm_comboBox.SelectedIndex > 0)
                 obj.set_fault_status((kw_protocol.ENUM_ALARM_NAME)(Alarm_comboBox.SelectedIndex - 1), true);
@@ -415,7 +414,6 @@ namespace TEST_KW_DISPLAY
         //send FF73 (CONF DRY CONTACTS)
         private void send_FF73()
         {
-            System.Globalization.CultureInfo ci = System.Globalization.CultureInfo.InvariantCulture;
             kw_protocol.prop_kip6_dry_settings obj = new kw_protocol.prop_kip6_dry_settings();
             try
             {
@@ -510,7 +508,6 @@ namespace TEST_KW_DISPLAY
         //send FF70 (CONF Ethernet settings)
         private void send_FF70()
         {
-            System.Globalization.CultureInfo ci = System.Globalization.CultureInfo.InvariantCulture;
             kw_protocol.prop_kip6_ip_mask obj = new kw_protocol.prop_kip6_ip_mask();
             try
             {
@@ -546,7 +543,6 @@ namespace TEST_KW_DISPLAY
         //send FF71 (CONF Ethernet gate and static/dynamic)
         private void send_FF71()
         {
-            System.Globalization.CultureInfo ci = System.Globalization.CultureInfo.InvariantCulture;
             kw_protocol.prop_kip6_gate_type obj = new kw_protocol.prop_kip6_gate_type();
             try
             {
@@ -581,7 +577,6 @@ namespace TEST_KW_DISPLAY
         //send FF72 (CONF Modbus settings)
         private void send_FF72()
         {
-            System.Globalization.CultureInfo ci = System.Globalization.CultureInfo.InvariantCulture;
             kw_protocol.prop_kip6_mb_settings obj = new kw_protocol.prop_kip6_mb_settings();
             try
             {
